@@ -1,0 +1,116 @@
+using ProbeDriverPlugIn.Client;
+using System;
+using System.Collections.Generic;
+using VideoOS.Platform;
+using VideoOS.Platform.Client;
+using VideoOS.Platform.ConfigurationItems;
+using VideoOS.Platform.Messaging;
+using ViewItemManager = VideoOS.Platform.Client.ViewItemManager;
+using ViewItemPlugin = VideoOS.Platform.Client.ViewItemPlugin;
+
+namespace Probe.Client
+{
+    public class ProbeViewItemPlugin : ViewItemPlugin
+    {
+        public ProbeViewItemPlugin()
+        {
+        }
+
+        public override void Init()
+        {
+        }
+
+        public override void Close()
+        {
+        }
+
+        public override Guid Id
+        {
+            get { return ProbeCommonDefinitions.UI_ViewItemPlugin; }
+        }
+
+        public override System.Drawing.Image Icon
+        {
+            get { return ProbeDefinition.TreeNodeImage; }
+        }
+
+        public override string Name
+        {
+            get { return "Probe"; }
+        }
+
+        public override ViewItemManager GenerateViewItemManager()
+        {
+            return new ProbeViewItemManager();
+        }
+    }
+
+    /// <summary>
+    /// Keeps the chosen probe's id as the "SelectedGUID" view item property and caches that probe's
+    /// name.
+    /// </summary>
+    public class ProbeViewItemManager : ViewItemManager
+    {
+        Guid _someid;
+        string _someName;
+        List<Item> _configItems;
+        public ProbeViewItemManager()
+            : base("ProbeViewItemManager")
+        {
+        }
+        public override void PropertiesLoaded()
+        {
+            string someid = GetProperty("SelectedGUID");
+            // Probe configurations must be loaded before SomeId is set, because the setter looks
+            // the name up in this list.
+            _configItems = Configuration.Instance.GetItemConfigurations(ProbeCommonDefinitions.PluginId, null, ProbeCommonDefinitions.ProbeKind);
+            // With no stored id, SomeId stays Guid.Empty and SomeName stays null.
+            if (someid != null && _configItems != null)
+            {
+                // Throws FormatException if the stored text is not a valid GUID. Going through the
+                // setter also writes the id back and saves.
+                SomeId = new Guid(someid);
+            }
+        }
+
+        public override ViewItemWpfUserControl GenerateViewItemWpfUserControl()
+        {
+            return new ProbeViewItemWpfUserControl(this);
+        }
+
+        public List<Item> ConfigItems
+        {
+            get { return _configItems; }
+        }
+        public Guid SomeId
+        {
+            get { return _someid; }
+            // The id is stored and saved even when no probe matches. In that case SomeName keeps
+            // its previous value.
+            set
+            {
+                _someid = value;
+                SetProperty("SelectedGUID", _someid.ToString());
+                if (_configItems != null)
+                {
+                    // The loop does not stop at a match, so with duplicate ids the last match sets
+                    // the name.
+                    foreach (Item item in _configItems)
+                    {
+                        if (item.FQID.ObjectId == _someid)
+                        {
+                            SomeName = item.Name;
+                        }
+                    }
+                }
+                SaveProperties();
+            }
+        }
+
+        public string SomeName
+        {
+            get { return _someName; }
+            set { _someName = value; }
+        }
+    }
+}
