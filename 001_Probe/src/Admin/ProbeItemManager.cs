@@ -8,6 +8,7 @@ using System.Windows.Forms;
 using VideoOS.Platform;
 using VideoOS.Platform.Admin;
 using VideoOS.Platform.Data;
+using VideoOS.Platform.Messaging;
 using Item = VideoOS.Platform.Item;
 
 
@@ -100,6 +101,9 @@ namespace Probe.Admin
         {
             if (CurrentItem != null)
             {
+                // The background plug-in restarts its polling after the four saves that follow.
+                MessageCommunicationManager.Start(EnvironmentManager.Instance.MasterSite.ServerId);
+                MessageCommunicationManager.Get(EnvironmentManager.Instance.MasterSite.ServerId).TransmitMessage(new VideoOS.Platform.Messaging.Message(ProbeDefinition.MessageFromClientAdmin) { Reason = ((int)ProbeDefinition.CapturedataProcess.Update).ToString(), Data = CurrentItem.FQID.ObjectId }, null, null, null);
                 if (_userControl != null)
                     _userControl.UpdateItem(CurrentItem);
                 Configuration.Instance.SaveItemConfiguration(ProbeCommonDefinitions.PluginId, CurrentItem);

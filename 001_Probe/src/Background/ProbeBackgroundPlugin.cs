@@ -11,13 +11,12 @@ using TORDABEX.Probe.Utils.Log;
 using TORDABEX.Probe.Common.Configurations;
 using System.Reflection;
 using System.Configuration;
+using Configuration = VideoOS.Platform.Configuration;
 using System.Threading;
 using System.Collections.Concurrent;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
 using static Probe.ProbeDefinition;
-using VideoOS.Platform.Proxy.AlarmClient;
-using VideoOS.Platform.Proxy.Alarm;
 using VideoOS.Platform.Client;
 using static Probe.ProbeCommonDefinitions;
 using static VideoOS.Platform.Messaging.Message;
@@ -319,7 +318,7 @@ namespace Probe.Background
                         {
                             var item = GetItem(datos.ip);
                             Valores.ProbeStatus = 1;
-                            ProbeAlarmIconManager.ChangeIconStatus(item, ProbeState.Probe_Active, ProbeItemType.Probe, " ");
+                            ChangeIconStatus_(item, ProbeState.Probe_Active, ProbeItemType.Probe, " ");
 
                             SendMessageToMilestone("Sensor DeActive " + ip,item, ProbeState.Probe_Active, ": " + item.Name + " ", null);
                         }
@@ -562,7 +561,7 @@ namespace Probe.Background
                 if (Valores.ProbeStatus != 4)
                 {
                    
-                    ProbeAlarmIconManager.ChangeIconStatus(item, ProbeState.Probe_Deactive, ProbeItemType.Probe, " ");
+                    ChangeIconStatus_(item, ProbeState.Probe_Deactive, ProbeItemType.Probe, " ");
                     SendMessageToMilestone("Sensor DeActive " + ip,item, ProbeState.Probe_Deactive, ": " + item.Name + " ", null);
                 }
                 if (Valores.ProbeStatus == 1 || Valores.ProbeStatus == 0)
@@ -580,15 +579,15 @@ namespace Probe.Background
                         {
 
                             case ProbeItemType.Temperature:
-                                ProbeAlarmIconManager.ChangeIconStatus(child, ProbeState.Temperature_Fault, ProbeCommonDefinitions.ProbeItemType.Temperature, " ºC");
+                                ChangeIconStatus_(child, ProbeState.Temperature_Fault, ProbeCommonDefinitions.ProbeItemType.Temperature, " ºC");
                                 Valores.TemperatureStatus = 4;
                                 break;
                             case ProbeItemType.Pressure:
-                                ProbeAlarmIconManager.ChangeIconStatus(child, ProbeState.Pressure_Fault, ProbeCommonDefinitions.ProbeItemType.Pressure, " hPa");
+                                ChangeIconStatus_(child, ProbeState.Pressure_Fault, ProbeCommonDefinitions.ProbeItemType.Pressure, " hPa");
                                 Valores.PressureStatus = 4;
                                 break;
                             case ProbeItemType.Humidity:
-                                ProbeAlarmIconManager.ChangeIconStatus(child, ProbeState.Humidity_Fault, ProbeCommonDefinitions.ProbeItemType.Humidity, " %");
+                                ChangeIconStatus_(child, ProbeState.Humidity_Fault, ProbeCommonDefinitions.ProbeItemType.Humidity, " %");
                                 Valores.HumidityStatus = 4;
                                 break;
                         }

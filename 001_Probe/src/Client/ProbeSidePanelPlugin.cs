@@ -1,9 +1,7 @@
-using ProbeDriverPlugIn.Client;
 using System;
 using System.Collections.Generic;
 using VideoOS.Platform;
 using VideoOS.Platform.Client;
-using VideoOS.Platform.ConfigurationItems;
 using VideoOS.Platform.Messaging;
 
 namespace Probe.Client

@@ -68,7 +68,7 @@ namespace Probe.License
             // an earlier call in place.
             _instance._license = null;
             _instance._lastmessage = string.Empty;
-            _instance._status = LicenseStatus.Undefined;
+            _instance._status = LicenseStatus.UNDEFINED;
 
             try
             {
@@ -94,14 +94,14 @@ namespace Probe.License
                 }
                 else
                 {
-                    _instance._status = LicenseStatus.Invalid;
+                    _instance._status = LicenseStatus.INVALID;
                     _instance._lastmessage = "El plugin no está activado.";
                     LogInfo("License is invalid");
                 }
 
                 switch (_instance._status)
                 {
-                    case LicenseStatus.Valid:
+                    case LicenseStatus.VALID:
                         _instance._licenciado = _instance._license.Activada;
                         _instance._numItemsLicenciados = _instance._license.NumProbes;
                         _instance._FechaCreacion = _instance._license.CreateDateTime;
@@ -138,19 +138,19 @@ namespace Probe.License
             }
 
             // The status checks run before any licence flag is read.
-            if (Status == LicenseStatus.Cracked)
+            if (Status == LicenseStatus.CRACKED)
             {
                 message = string.Format(LicenseResources.MSG_LicenseCracked, _lastmessage);
                 return false;
             }
 
-            if (Status == LicenseStatus.Undefined)
+            if (Status == LicenseStatus.UNDEFINED)
             {
                 message = string.Format(LicenseResources.MSG_LicenseUndefined, _lastmessage);
                 return false;
             }
 
-            if (Status == LicenseStatus.Invalid)
+            if (Status == LicenseStatus.INVALID)
             {
                 message = string.Format(LicenseResources.MSG_LicenseInvalid, _lastmessage);
                 return false;
