@@ -41,7 +41,7 @@ namespace Probe.Tests
             _eventsReceiver = EnvironmentManager.Instance.RegisterReceiver(OnEvent, new MessageIdFilter(MessageId.Server.NewEventCommand));
         }
 
-        public void Dispose()
+        public virtual void Dispose()
         {
             foreach (var plugin in _plugins)
             {
