@@ -22,6 +22,19 @@ namespace Probe.Tests
             return $"127.0.0.1;Room 1;{temperature}ºC;45.20%;1013.25hPa";
         }
 
+        /// <summary>
+        /// Licensed for one probe, adds a probe whose device reads <paramref name="temperature"/>
+        /// and starts the background plug-in.
+        /// </summary>
+        private Item StartOn(string temperature, params string[] typed)
+        {
+            _device.Reading = Reading(temperature);
+            License(1);
+            var probe = AddProbe(_device.Port, typed);
+            StartBackground();
+            return probe;
+        }
+
         public override void Dispose()
         {
             base.Dispose();
@@ -31,11 +44,8 @@ namespace Probe.Tests
         [Fact]
         public void AReadingOverItsLimitSendsHighAndItsReturnSendsNormalOnce()
         {
-            _device.Reading = Reading("35.00");
-            License(1);
-            var probe = AddProbe(_device.Port);
+            var probe = StartOn("35.00");
             var temperature = Sensor(probe, TemperatureKind);
-            StartBackground();
 
             Assert.True(Eventually(() => EventsOf(temperature).Contains("Temperature_High")));
             Assert.Contains("Pressure_Normal", EventsOf(Sensor(probe, PressureKind)));
@@ -50,11 +60,8 @@ namespace Probe.Tests
         [Fact]
         public void AProbeThatStopsAnsweringIsDeactivatedWithFaultySensorsAndActiveOnItsReturn()
         {
-            _device.Reading = Reading("25.00");
-            License(1);
-            var probe = AddProbe(_device.Port);
+            var probe = StartOn("25.00");
             var temperature = Sensor(probe, TemperatureKind);
-            StartBackground();
             Assert.True(Eventually(() => EventsOf(temperature).Contains("Temperature_Normal")));
 
             _device.Reading = null;
@@ -68,11 +75,8 @@ namespace Probe.Tests
         [Fact]
         public void SavingNewLimitsRestartsThePollingWithThem()
         {
-            _device.Reading = Reading("35.00");
-            License(1);
-            var probe = AddProbe(_device.Port);
+            var probe = StartOn("35.00");
             var temperature = Sensor(probe, TemperatureKind);
-            StartBackground();
             Assert.True(Eventually(() => EventsOf(temperature).Contains("Temperature_High")));
 
             EditProbe(probe, "TemperatureHigh", "40");
@@ -82,13 +86,10 @@ namespace Probe.Tests
         [Fact]
         public void ATriggerCommandSwitchesTheSensorsOutputUnlessTheProbeIsDisabled()
         {
-            _device.Reading = Reading("25.00");
-            License(1);
-            var probe = AddProbe(_device.Port, "IPAddress", $"127.0.0.1:{_device.Port}");
+            var probe = StartOn("25.00", "IPAddress", $"127.0.0.1:{_device.Port}");
             var sensor = Sensor(probe, TemperatureKind);
             sensor.Name = "Output2";
             Configuration.Instance.SaveItemConfiguration(PluginId, sensor);
-            StartBackground();
 
             EnvironmentManager.Instance.SendMessage(new Message(MessageId.Control.TriggerCommand) { Data = "Activate" }, sensor.FQID);
             EnvironmentManager.Instance.SendMessage(new Message(MessageId.Control.TriggerCommand) { Data = "Deactivate" }, sensor.FQID);
@@ -118,10 +119,7 @@ namespace Probe.Tests
         [Fact]
         public void AnEmptyLimitIsLoggedAndTheOtherSensorsGoOn()
         {
-            _device.Reading = Reading("25.00");
-            License(1);
-            var probe = AddProbe(_device.Port, "TemperatureLow", "");
-            StartBackground();
+            var probe = StartOn("25.00", "TemperatureLow", "");
 
             Assert.True(Eventually(() => Log.Contains("Error Check Status Temperature")));
             Assert.True(Eventually(() => EventsOf(Sensor(probe, PressureKind)).Contains("Pressure_Normal")));
