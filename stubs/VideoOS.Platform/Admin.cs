@@ -27,14 +27,14 @@ namespace VideoOS.Platform.Admin
         public virtual UserControl GenerateDetailUserControl() { return null; }
         public virtual void ReleaseUserControl() { }
         public virtual void ClearUserControl() { }
-        public virtual void FillUserControl(Item item) { CurrentItem = item; }
+        public virtual void FillUserControl(Item item) { }
         public virtual UserControl GenerateAddUserControl(Item parentItem, FQID suggestedFQID) { return null; }
         public virtual bool ValidateAddUserControl(UserControl addUserControl) { return true; }
-        public virtual string GetItemName() { return CurrentItem?.Name ?? ""; }
+        public virtual string GetItemName() { return ""; }
         public virtual void SetItemName(string name) { }
         public virtual bool ValidateAndSaveUserControl() { return true; }
         public virtual Item CreateItem(Item parentItem, FQID suggestedFQID) { return null; }
-        public virtual Item CreateItem(Item parentItem, FQID suggestedFQID, UserControl addUserControl) { return CreateItem(parentItem, suggestedFQID); }
+        public virtual Item CreateItem(Item parentItem, FQID suggestedFQID, UserControl addUserControl) { return null; }
         public virtual Collection<EventGroup> GetKnownEventGroups(CultureInfo culture) { return new Collection<EventGroup>(); }
         public virtual Collection<EventType> GetKnownEventTypes(CultureInfo culture) { return new Collection<EventType>(); }
         public virtual OperationalState GetOperationalState(Item item) { return OperationalState.Ok; }
