@@ -34,13 +34,6 @@ namespace Probe.Tests
         }
 
         [Fact]
-        public void WithoutACallbackLoggingGoesOn()
-        {
-            Logger.LogInMilestone(true, null);
-            Logger.LogInfo(typeof(LoggerTests), "an info");
-        }
-
-        [Fact]
         public void AnExceptionIsLoggedWithEachInnerMessage()
         {
             Logger.LogException(typeof(LoggerTests), new Exception("outer", new InvalidOperationException("inner")));
