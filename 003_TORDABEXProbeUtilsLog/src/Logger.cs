@@ -24,7 +24,7 @@ namespace TORDABEX.Probe.Utils.Log
 		public const string WHERE = "ProbeDevice";
 
         public const string EVENT_LOG_NAME = "ProbeDevices";
-		private const int MAX_CHARACTERS_ALLOWED_IN_EVENTLOG = 32765;
+		private const int MAX_CHARACTERS_ALLOWED_IN_EVENTLOG = 31839;
 
 		private static bool _logInMilestone = true;
 		private static bool _logInEventViewer = false;
@@ -94,36 +94,42 @@ namespace TORDABEX.Probe.Utils.Log
 
 		private static EventLog GetEventLog(Type source)
         {
-            if (_eventLogs.ContainsKey(source.Name))
-                return _eventLogs[source.Name];
-
-            // Creating an event source needs administrative rights on Windows. If it fails, the
-            // exception surfaces in the caller's catch block.
-            if (!EventLog.SourceExists(source.Name))
+            lock (_eventLogs)
             {
-                EventLog.CreateEventSource(source.Name, EVENT_LOG_NAME);
-            }
+                if (_eventLogs.ContainsKey(source.Name))
+                    return _eventLogs[source.Name];
 
-            // Each source gets one EventLog instance, created on first use and reused for all
-            // later writes from that source.
-            EventLog el = new EventLog();
-            el.Source = source.Name;
-            el.Log = EVENT_LOG_NAME;
-            _eventLogs.Add(source.Name, el);
-            return el;
+                // Creating an event source needs administrative rights on Windows. If it fails, the
+                // exception surfaces in the caller's catch block.
+                if (!EventLog.SourceExists(source.Name))
+                {
+                    EventLog.CreateEventSource(source.Name, EVENT_LOG_NAME);
+                }
+
+                // Each source gets one EventLog instance, created on first use and reused for all
+                // later writes from that source.
+                EventLog el = new EventLog();
+                el.Source = source.Name;
+                el.Log = EVENT_LOG_NAME;
+                _eventLogs.Add(source.Name, el);
+                return el;
+            }
         }
 
         private static ILog GetLog4netLogger(Type type)
         {            
             // Loggers registered at initialization under the same name are reused. Otherwise a
             // logger is created lazily from the type.
-            if (!_log4netLogs.ContainsKey(type.Name))
+            lock (_log4netLogs)
             {
-                ILog l = LogManager.GetLogger(type);               
-                _log4netLogs.Add(type.Name, l);
-            }
+                if (!_log4netLogs.ContainsKey(type.Name))
+                {
+                    ILog l = LogManager.GetLogger(type);               
+                    _log4netLogs.Add(type.Name, l);
+                }
 
-            return _log4netLogs[type.Name];
+                return _log4netLogs[type.Name];
+            }
         }
 
         /// <summary>
@@ -209,8 +215,8 @@ namespace TORDABEX.Probe.Utils.Log
                 {
                     // Splits the message into entries of at most
                     // MAX_CHARACTERS_ALLOWED_IN_EVENTLOG characters. For example, a
-                    // 70000-character message gives 70000 / 32765 + 1 = 3 entries of 32765, 32765
-                    // and 2470 characters. An empty message still runs once and writes an empty
+                    // 70000-character message gives 70000 / 31839 + 1 = 3 entries of 31839, 31839
+                    // and 6322 characters. An empty message still runs once and writes an empty
                     // entry.
                     for (int i = 0; i < message.Length / MAX_CHARACTERS_ALLOWED_IN_EVENTLOG + 1; i++)
 					{

@@ -34,6 +34,11 @@ namespace ProbeDevice
         public string Reading { get; set; }
 
         /// <summary>
+        /// Milliseconds the device waits before it answers a request.
+        /// </summary>
+        public int Delay { get; set; }
+
+        /// <summary>
         /// Each output command received: its path, its Authorization header and its body.
         /// </summary>
         public ConcurrentQueue<(string Path, string Authorization, string Body)> Commands { get; } = new ConcurrentQueue<(string, string, string)>();
@@ -52,6 +57,7 @@ namespace ProbeDevice
                     return;
                 }
 
+                await Task.Delay(Delay);
                 string reading = Reading;
                 if (reading == null)
                 {

@@ -99,6 +99,11 @@ namespace VideoOS.Platform.Messaging
             return _receivers.Add(filter.MessageId, receiver);
         }
 
+        public void UnRegisterCommunicationFilter(object registration)
+        {
+            _receivers.Remove(registration);
+        }
+
         public void TransmitMessage(Message message, FQID destination, FQID destinationEndpoint, FQID sender)
         {
             _receivers.Deliver(message, destination, sender);

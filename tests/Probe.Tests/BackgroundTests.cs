@@ -79,14 +79,23 @@ namespace Probe.Tests
             var temperature = Sensor(probe, TemperatureKind);
             Assert.True(Eventually(() => EventsOf(temperature).Contains("Temperature_High")));
 
+            // The old loop is inside a slow poll during the restart's wait, and ends after it.
+            _device.Delay = 10000;
+            Thread.Sleep(2000);
             EditProbe(probe, "TemperatureHigh", "40");
+            _device.Delay = 0;
             Assert.True(Eventually(() => EventsOf(temperature).Contains("Temperature_Normal")));
+
+            _device.Reading = Reading("5.00");
+            Assert.True(Eventually(() => EventsOf(temperature).Contains("Temperature_Low")));
+            Thread.Sleep(2500);
+            Assert.Equal(new[] { "Temperature_High", "Temperature_Normal", "Temperature_Low" }, EventsOf(temperature));
         }
 
         [Fact]
         public void ATriggerCommandSwitchesTheSensorsOutputUnlessTheProbeIsDisabled()
         {
-            var probe = StartOn("25.00", "IPAddress", $"127.0.0.1:{_device.Port}");
+            var probe = StartOn("25.00");
             var sensor = Sensor(probe, TemperatureKind);
             sensor.Name = "Output2";
             Configuration.Instance.SaveItemConfiguration(PluginId, sensor);

@@ -43,15 +43,7 @@ namespace Probe.Tests
         public virtual void Dispose()
         {
             foreach (var plugin in _plugins)
-            {
-                // Close leaves the polling loops running: the test ends them and its receivers.
                 plugin.Close();
-                var stop = (bool[])GetField(plugin, "_stop");
-                for (int i = 0; stop != null && i < stop.Length; i++)
-                    stop[i] = true;
-                EnvironmentManager.Instance.UnRegisterReceiver(GetField(plugin, "_receiverConfigMessage"));
-                EnvironmentManager.Instance.UnRegisterReceiver(GetField(plugin, "_receiverTriggerCommand"));
-            }
             if (_plugins.Count > 0)
                 Thread.Sleep(1500);
             EnvironmentManager.Instance.UnRegisterReceiver(_eventsReceiver);
@@ -143,11 +135,6 @@ namespace Probe.Tests
         internal static Item Sensor(Item probe, Guid kind)
         {
             return probe.GetChildren().Single(child => child.FQID.Kind == kind);
-        }
-
-        internal static object GetField(object target, string name)
-        {
-            return target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
         }
 
         internal static void SetField(Type type, object target, string name, object value)

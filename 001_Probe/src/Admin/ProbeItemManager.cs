@@ -107,6 +107,8 @@ namespace Probe.Admin
                 if (_userControl != null)
                     _userControl.UpdateItem(CurrentItem);
                 Configuration.Instance.SaveItemConfiguration(ProbeCommonDefinitions.PluginId, CurrentItem);
+                if (_userControl == null)
+                    return true;
 
                 // If sensors already exist, only those are rewritten. The three sensor entries are
                 // created only when the probe has no children yet, so a later save does not add

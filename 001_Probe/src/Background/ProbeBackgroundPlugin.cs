@@ -53,7 +53,7 @@ namespace Probe.Background
         private int start;
         public Task[] tproceso;
 
-        private List<ProbeDevicesSensors> result=new List<ProbeDevicesSensors>();
+        private ConcurrentBag<ProbeDevicesSensors> result=new ConcurrentBag<ProbeDevicesSensors>();
 
 
 
@@ -120,7 +120,7 @@ namespace Probe.Background
             var generalConfig = new GeneralConfiguration(dictionary);
             var nodecomoItems = Configuration.Instance.GetItemConfigurations(ProbeCommonDefinitions.PluginId, null, ProbeCommonDefinitions.ProbeKind);
             tproceso = new Task[nodecomoItems.Count];
-            _stop = new bool[nodecomoItems.Count];
+            bool[] stop = _stop = new bool[nodecomoItems.Count];
             int proceso = 0;
            
             foreach (var item in nodecomoItems)
@@ -158,7 +158,7 @@ namespace Probe.Background
                     };
 
                     _stop[current] = false;
-                    tproceso[current] = Task.Run(() => ProcessAction(generalConfig, ip,port, user, password, current, ValoresMaxMin));
+                    tproceso[current] = Task.Run(() => ProcessAction(generalConfig, ip,port, user, password, current, ValoresMaxMin, stop));
 
                     Logger.LogInfo(typeof(ProbeBackgroundPlugin), $"Probe {item.Name} is enable, started.");
                 }
@@ -206,10 +206,10 @@ namespace Probe.Background
 
             }
         }
-        private void ProcessAction(GeneralConfiguration config, string ip, string port, string user, string password, int proceso, ProbeDefinition.ProbeSensorsHighLow Valores)
+        private void ProcessAction(GeneralConfiguration config, string ip, string port, string user, string password, int proceso, ProbeDefinition.ProbeSensorsHighLow Valores, bool[] stop)
         {
             bool[] value_Input_Ant = new bool[4];
-            while (!_stop[proceso])
+            while (!stop[proceso])
             {
                 Logger.LogDebug(typeof(ProbeBackgroundPlugin), $"Probe background thread, Now updatingInfo...");
                 var response1= updateserver(ip, port, user, password,value_Input_Ant,Valores);
@@ -650,7 +650,16 @@ namespace Probe.Background
         {
         
             _Stop = true;
-            
+            for (int i = 0; _stop != null && i < _stop.Length; i++)
+                _stop[i] = true;
+            EnvironmentManager.Instance.UnRegisterReceiver(_receiverTriggerCommand);
+            EnvironmentManager.Instance.UnRegisterReceiver(_receiverConfigMessage);
+            if (_messageCommunication != null)
+            {
+                _messageCommunication.ConnectionStateChangedEvent -= _messageCommunication_ConnectionStateChangedEvent;
+                _messageCommunication.UnRegisterCommunicationFilter(_receivertestMessages);
+                _messageCommunication.UnRegisterCommunicationFilter(_receiverExecuteCommand);
+            }
         }
     
 
@@ -671,16 +680,23 @@ namespace Probe.Background
                 var user = parentItem.Properties["User"];
                 var password = parentItem.Properties["Password"];
 
+                if (channel == null || channel.Name.Length < 7)
+                    return null;
                 var Channel = ((char.GetNumericValue(channel.Name, 6)) - 1).ToString();
 
 
 
                 success= Enum.TryParse(channel.Name, out ProtocolCommands.Outputs value);
+                if (!success)
+                {
+                    Logger.LogError(typeof(ProbeBackgroundPlugin), $"Channel {channel.Name} is not an output");
+                    return null;
+                }
 
                 Channel = ((uint)value).ToString();
                 var valor = (deviceStatus == "Deactivate")? "0" : "1";
 
-                Task tarea3 = Task.Run(() => SendtoProbe(ipitem, user, password, Channel, valor));
+                Task tarea3 = Task.Run(() => SendtoProbe(ipitem, port, user, password, Channel, valor));
 
                 bool.TryParse(channel.Properties["NCNO"], out bool normallyClosed);
 
@@ -887,9 +903,9 @@ namespace Probe.Background
             }
         }
 
-        public void SendtoProbe(string ip, string user, string pasword, string Channel, string value)
+        public void SendtoProbe(string ip, string port, string user, string pasword, string Channel, string value)
         {
-            string url = "http://" + ip;
+            string url = "http://" + ip + ":" + port;
 
             try
             {
@@ -918,6 +934,7 @@ namespace Probe.Background
             catch (Exception ex)
             {
                 string mensaje = ex.Message;
+                Logger.LogException(typeof(ProbeBackgroundPlugin), $"Failed to SendtoProbe ({url}): {mensaje}", ex);
 
             }
         }

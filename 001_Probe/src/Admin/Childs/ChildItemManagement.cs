@@ -139,7 +139,7 @@ namespace Probe.Admin.Childs
         {
             get
             {
-                if (GetChildren() == null)
+                if (GetChildren().Count == 0)
                     return HasChildren.No;
                 return HasChildren.Yes;
             }
