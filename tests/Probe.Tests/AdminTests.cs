@@ -12,7 +12,7 @@ using static Probe.ProbeCommonDefinitions;
 namespace Probe.Tests
 {
     /// <summary>
-    /// The Management Client's jobs, through ProbeItemManager and the sensor managers.
+    /// The Management Client, through ProbeItemManager and the sensor managers.
     /// </summary>
     public class AdminTests : ProbeTestBase
     {

@@ -11,7 +11,7 @@ using static Probe.ProbeCommonDefinitions;
 namespace Probe.Tests
 {
     /// <summary>
-    /// The Event Server's jobs: ProbeBackgroundPlugin against a probe device on 127.0.0.1.
+    /// The Event Server: ProbeBackgroundPlugin against a probe device on 127.0.0.1.
     /// </summary>
     public class BackgroundTests : ProbeTestBase
     {

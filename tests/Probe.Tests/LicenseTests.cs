@@ -11,7 +11,7 @@ using Xunit;
 namespace Probe.Tests
 {
     /// <summary>
-    /// The licence rules under the jobs: ProbeLicenseManager (001), the licence entity (002).
+    /// The licence rules: ProbeLicenseManager and the licence entity.
     /// </summary>
     public class LicenseTests : ProbeTestBase
     {

@@ -8,7 +8,7 @@ using Xunit;
 namespace Probe.Tests
 {
     /// <summary>
-    /// The logger (003) that every part writes through.
+    /// The logger that every part writes through.
     /// </summary>
     public class LoggerTests : IDisposable
     {
