@@ -41,7 +41,7 @@ namespace Probe.Background
         private object _receiverExecuteCommand;
         private object _receiverConfigMessage;
         private object _receiverTriggerCommand;
-        private object _receivertestMessages;
+        private object _receiverAdminMessages;
 
         private MessageCommunication _messageCommunication;
         private bool[] _stop;
@@ -86,7 +86,7 @@ namespace Probe.Background
                 _messageCommunication.ConnectionStateChangedEvent += _messageCommunication_ConnectionStateChangedEvent;
                 // System messages
                 _receiverTriggerCommand = EnvironmentManager.Instance.RegisterReceiver(TriggerCommand_MessageReceiver, new MessageIdFilter(MessageId.Control.TriggerCommand));
-                _receivertestMessages = _messageCommunication.RegisterCommunicationFilter(ExecuteCommand_MessageReceiver, new CommunicationIdFilter(ProbeDefinition.MessageFromClientAdmin));
+                _receiverAdminMessages = _messageCommunication.RegisterCommunicationFilter(ExecuteCommand_MessageReceiver, new CommunicationIdFilter(ProbeDefinition.MessageFromClientAdmin));
                 _receiverExecuteCommand = _messageCommunication.RegisterCommunicationFilter(ExecuteCommand_MessageReceiver, new CommunicationIdFilter(ProbeDefinition.Messages.RequestForCommandMessageId));
 
                 _receiverConfigMessage = EnvironmentManager.Instance.RegisterReceiver(ProbeConfig_MessageReceiver, new MessageIdFilter(MessageId.Server.ConfigurationChangedIndication));
@@ -118,12 +118,12 @@ namespace Probe.Background
                     dictionary.Add(setting.Key, setting.Value);
             }
             var generalConfig = new GeneralConfiguration(dictionary);
-            var nodecomoItems = Configuration.Instance.GetItemConfigurations(ProbeCommonDefinitions.PluginId, null, ProbeCommonDefinitions.ProbeKind);
-            tproceso = new Task[nodecomoItems.Count];
-            bool[] stop = _stop = new bool[nodecomoItems.Count];
+            var probeItems = Configuration.Instance.GetItemConfigurations(ProbeCommonDefinitions.PluginId, null, ProbeCommonDefinitions.ProbeKind);
+            tproceso = new Task[probeItems.Count];
+            bool[] stop = _stop = new bool[probeItems.Count];
             int proceso = 0;
            
-            foreach (var item in nodecomoItems)
+            foreach (var item in probeItems)
             {
                 try
                 {
@@ -134,7 +134,7 @@ namespace Probe.Background
                     }
                     Logger.LogInfo(typeof(ProbeBackgroundPlugin), $"Probe {item.Name} is enable, starting....");
 
-                    var  nodecomName = item.Name;
+                    var  probeName = item.Name;
                     var ip = item.Properties["IPAddress"];       
                     var port = item.Properties["PortAddress"];  
                     var user = item.Properties["User"];    
@@ -318,7 +318,7 @@ namespace Probe.Background
                         {
                             var item = GetItem(datos.ip);
                             Valores.ProbeStatus = 1;
-                            ChangeIconStatus_(item, ProbeState.Probe_Active, ProbeItemType.Probe, " ");
+                            ChangeIconStatus(item, ProbeState.Probe_Active, ProbeItemType.Probe, " ");
 
                             SendMessageToMilestone("Sensor DeActive " + ip,item, ProbeState.Probe_Active, ": " + item.Name + " ", null);
                         }
@@ -352,7 +352,7 @@ namespace Probe.Background
                             
                             if (decimal.Parse(datos.temperatura) > decimal.Parse(Valores.TemperatureHigh))
                             {
-                                Task tarea1 = Task.Run(() => ChangeIconStatus_(item, ProbeState.Temperature_High, ProbeCommonDefinitions.ProbeItemType.Temperature, temperaturatext));  
+                                Task tarea1 = Task.Run(() => ChangeIconStatus(item, ProbeState.Temperature_High, ProbeCommonDefinitions.ProbeItemType.Temperature, temperaturatext));  
                                 if (Valores.TemperatureStatus != 2)
                                 {
                                     SendMessageToMilestone(datos.name, item, ProbeState.Temperature_High, datos.name + ": " +item.Name + " " , $"{datos.temperatura} ºC" );
@@ -365,7 +365,7 @@ namespace Probe.Background
                             }
                             if (decimal.Parse(datos.temperatura) < decimal.Parse(Valores.TemperatureLow))
                             {
-                                Task tarea1 = Task.Run(() => ChangeIconStatus_(item, ProbeState.Temperature_Low, ProbeCommonDefinitions.ProbeItemType.Temperature, temperaturatext));                                  
+                                Task tarea1 = Task.Run(() => ChangeIconStatus(item, ProbeState.Temperature_Low, ProbeCommonDefinitions.ProbeItemType.Temperature, temperaturatext));                                  
                                 if (Valores.TemperatureStatus != 3)
                                 {
                                     SendMessageToMilestone(datos.name, item, ProbeState.Temperature_Low, datos.name + ": " +item.Name + " ", $"{datos.temperatura} ºC" );
@@ -376,7 +376,7 @@ namespace Probe.Background
                             }
                             if (decimal.Parse(datos.temperatura) < decimal.Parse(Valores.TemperatureHigh) && decimal.Parse(datos.temperatura) > decimal.Parse(Valores.TemperatureLow))
                             {
-                                Task tarea1 = Task.Run(() => ChangeIconStatus_(item, ProbeState.Temperature_Normal, ProbeCommonDefinitions.ProbeItemType.Temperature, temperaturatext));                                
+                                Task tarea1 = Task.Run(() => ChangeIconStatus(item, ProbeState.Temperature_Normal, ProbeCommonDefinitions.ProbeItemType.Temperature, temperaturatext));                                
                                 if (Valores.TemperatureStatus != 1)
                                 {
                                     SendMessageToMilestone(datos.name, item, ProbeState.Temperature_Normal, datos.name + ": " + item.Name + " " ,$"{datos.temperatura} ºC" );
@@ -400,7 +400,7 @@ namespace Probe.Background
                             string pressuretext = $"{datos.presion} hPa";
                             if (decimal.Parse(datos.presion) > decimal.Parse(Valores.PressureHigh))
                             {
-                                Task tarea2 = Task.Run(() => ChangeIconStatus_(item, ProbeState.Pressure_High, ProbeCommonDefinitions.ProbeItemType.Pressure, pressuretext));                                
+                                Task tarea2 = Task.Run(() => ChangeIconStatus(item, ProbeState.Pressure_High, ProbeCommonDefinitions.ProbeItemType.Pressure, pressuretext));                                
                                 if (Valores.PressureStatus != 2)
                                 {
                                     SendMessageToMilestone(datos.name, item, ProbeState.Pressure_High, datos.name + ": " + item.Name + " " , $"{datos.presion} hPa" );
@@ -412,7 +412,7 @@ namespace Probe.Background
                             }
                             if (decimal.Parse(datos.presion) < decimal.Parse(Valores.PressureLow))
                             {
-                                Task tarea2 = Task.Run(() => ChangeIconStatus_(item, ProbeState.Pressure_Low, ProbeCommonDefinitions.ProbeItemType.Pressure, pressuretext)); 
+                                Task tarea2 = Task.Run(() => ChangeIconStatus(item, ProbeState.Pressure_Low, ProbeCommonDefinitions.ProbeItemType.Pressure, pressuretext)); 
  
                                 if (Valores.PressureStatus != 3) 
                                 {
@@ -425,7 +425,7 @@ namespace Probe.Background
                             }
                             if (decimal.Parse(datos.presion) < decimal.Parse(Valores.PressureHigh) && decimal.Parse(datos.presion) > decimal.Parse(Valores.PressureLow))
                             {
-                                Task tarea2 = Task.Run(() => ChangeIconStatus_(item, ProbeState.Pressure_Normal, ProbeCommonDefinitions.ProbeItemType.Pressure, pressuretext));                                
+                                Task tarea2 = Task.Run(() => ChangeIconStatus(item, ProbeState.Pressure_Normal, ProbeCommonDefinitions.ProbeItemType.Pressure, pressuretext));                                
                                 if (Valores.PressureStatus != 1)
                                 {
                                     SendMessageToMilestone(datos.name, item, ProbeState.Pressure_Normal, datos.name + ": " + item.Name + " " ,$"{datos.presion} hPa" );
@@ -450,7 +450,7 @@ namespace Probe.Background
                             string humiditytext = $"{datos.humedad} %";
                             if (decimal.Parse(datos.humedad) > decimal.Parse(Valores.HumidityHigh))
                             {
-                                Task tarea3 = Task.Run(() => ChangeIconStatus_(item, ProbeState.Humidity_High, ProbeCommonDefinitions.ProbeItemType.Humidity, humiditytext));                                
+                                Task tarea3 = Task.Run(() => ChangeIconStatus(item, ProbeState.Humidity_High, ProbeCommonDefinitions.ProbeItemType.Humidity, humiditytext));                                
                                 if (Valores.HumidityStatus != 2)
                                 {
                                     SendMessageToMilestone(datos.name, item, ProbeState.Humidity_High, datos.name + ": " + item.Name + " ",$"{datos.humedad} %" );
@@ -462,7 +462,7 @@ namespace Probe.Background
                             }
                             if (decimal.Parse(datos.humedad) < decimal.Parse(Valores.HumidityLow))
                             {
-                                Task tarea3 = Task.Run(() => ChangeIconStatus_(item, ProbeState.Humidity_Low, ProbeCommonDefinitions.ProbeItemType.Humidity, humiditytext));                                
+                                Task tarea3 = Task.Run(() => ChangeIconStatus(item, ProbeState.Humidity_Low, ProbeCommonDefinitions.ProbeItemType.Humidity, humiditytext));                                
                                 if (Valores.HumidityStatus != 3)
                                 {
                                     SendMessageToMilestone(datos.name, item, ProbeState.Humidity_Low, datos.name + ": " + item.Name + " ",$"{datos.humedad} %" );
@@ -474,7 +474,7 @@ namespace Probe.Background
                             }
                             if (decimal.Parse(datos.humedad) < decimal.Parse(Valores.HumidityHigh) && decimal.Parse(datos.humedad) > decimal.Parse(Valores.HumidityLow))
                             {
-                                Task tarea3 = Task.Run(() => ChangeIconStatus_(item, ProbeState.Humidity_Normal, ProbeCommonDefinitions.ProbeItemType.Humidity, humiditytext));                              
+                                Task tarea3 = Task.Run(() => ChangeIconStatus(item, ProbeState.Humidity_Normal, ProbeCommonDefinitions.ProbeItemType.Humidity, humiditytext));                              
                                 if (Valores.HumidityStatus != 1)
                                 {
                                     SendMessageToMilestone(datos.name, item, ProbeState.Humidity_Normal, datos.name + ": " + item.Name + " ",$"{datos.humedad} %" );
@@ -561,7 +561,7 @@ namespace Probe.Background
                 if (Valores.ProbeStatus != 4)
                 {
                    
-                    ChangeIconStatus_(item, ProbeState.Probe_Deactive, ProbeItemType.Probe, " ");
+                    ChangeIconStatus(item, ProbeState.Probe_Deactive, ProbeItemType.Probe, " ");
                     SendMessageToMilestone("Sensor DeActive " + ip,item, ProbeState.Probe_Deactive, ": " + item.Name + " ", null);
                 }
                 if (Valores.ProbeStatus == 1 || Valores.ProbeStatus == 0)
@@ -579,15 +579,15 @@ namespace Probe.Background
                         {
 
                             case ProbeItemType.Temperature:
-                                ChangeIconStatus_(child, ProbeState.Temperature_Fault, ProbeCommonDefinitions.ProbeItemType.Temperature, " ºC");
+                                ChangeIconStatus(child, ProbeState.Temperature_Fault, ProbeCommonDefinitions.ProbeItemType.Temperature, " ºC");
                                 Valores.TemperatureStatus = 4;
                                 break;
                             case ProbeItemType.Pressure:
-                                ChangeIconStatus_(child, ProbeState.Pressure_Fault, ProbeCommonDefinitions.ProbeItemType.Pressure, " hPa");
+                                ChangeIconStatus(child, ProbeState.Pressure_Fault, ProbeCommonDefinitions.ProbeItemType.Pressure, " hPa");
                                 Valores.PressureStatus = 4;
                                 break;
                             case ProbeItemType.Humidity:
-                                ChangeIconStatus_(child, ProbeState.Humidity_Fault, ProbeCommonDefinitions.ProbeItemType.Humidity, " %");
+                                ChangeIconStatus(child, ProbeState.Humidity_Fault, ProbeCommonDefinitions.ProbeItemType.Humidity, " %");
                                 Valores.HumidityStatus = 4;
                                 break;
                         }
@@ -657,7 +657,7 @@ namespace Probe.Background
             if (_messageCommunication != null)
             {
                 _messageCommunication.ConnectionStateChangedEvent -= _messageCommunication_ConnectionStateChangedEvent;
-                _messageCommunication.UnRegisterCommunicationFilter(_receivertestMessages);
+                _messageCommunication.UnRegisterCommunicationFilter(_receiverAdminMessages);
                 _messageCommunication.UnRegisterCommunicationFilter(_receiverExecuteCommand);
             }
         }
@@ -945,8 +945,8 @@ namespace Probe.Background
 
             try
             {
-                var nodecomoItems = Configuration.Instance.GetItemConfigurations(ProbeCommonDefinitions.PluginId, null, ProbeCommonDefinitions.ProbeKind);
-                foreach (Item item1 in nodecomoItems)
+                var probeItems = Configuration.Instance.GetItemConfigurations(ProbeCommonDefinitions.PluginId, null, ProbeCommonDefinitions.ProbeKind);
+                foreach (Item item1 in probeItems)
                 {
                     if (ip == item1.Properties["IPAddress"])
                     {
@@ -972,7 +972,7 @@ namespace Probe.Background
 
         
 
-        private void ChangeIconStatus_(Item sensorItem, ProbeState messageId, ProbeCommonDefinitions.ProbeItemType sensorType, string text)
+        private void ChangeIconStatus(Item sensorItem, ProbeState messageId, ProbeCommonDefinitions.ProbeItemType sensorType, string text)
         {
       
             var root = @"00000030-0000-0000-0004-";

@@ -49,8 +49,8 @@ namespace Probe.Client
     /// </summary>
     public class ProbeViewItemManager : ViewItemManager
     {
-        Guid _someid;
-        string _someName;
+        Guid _probeId;
+        string _probeName;
         List<Item> _configItems;
         public ProbeViewItemManager()
             : base("ProbeViewItemManager")
@@ -58,16 +58,16 @@ namespace Probe.Client
         }
         public override void PropertiesLoaded()
         {
-            string someid = GetProperty("SelectedGUID");
-            // Probe configurations must be loaded before SomeId is set, because the setter looks
+            string probeId = GetProperty("SelectedGUID");
+            // Probe configurations must be loaded before ProbeId is set, because the setter looks
             // the name up in this list.
             _configItems = Configuration.Instance.GetItemConfigurations(ProbeCommonDefinitions.PluginId, null, ProbeCommonDefinitions.ProbeKind);
-            // With no stored id, SomeId stays Guid.Empty and SomeName stays null.
-            if (someid != null && _configItems != null)
+            // With no stored id, ProbeId stays Guid.Empty and ProbeName stays null.
+            if (probeId != null && _configItems != null)
             {
                 // Throws FormatException if the stored text is not a valid GUID. Going through the
                 // setter also writes the id back and saves.
-                SomeId = new Guid(someid);
+                ProbeId = new Guid(probeId);
             }
         }
 
@@ -80,24 +80,24 @@ namespace Probe.Client
         {
             get { return _configItems; }
         }
-        public Guid SomeId
+        public Guid ProbeId
         {
-            get { return _someid; }
-            // The id is stored and saved even when no probe matches. In that case SomeName keeps
+            get { return _probeId; }
+            // The id is stored and saved even when no probe matches. In that case ProbeName keeps
             // its previous value.
             set
             {
-                _someid = value;
-                SetProperty("SelectedGUID", _someid.ToString());
+                _probeId = value;
+                SetProperty("SelectedGUID", _probeId.ToString());
                 if (_configItems != null)
                 {
                     // The loop does not stop at a match, so with duplicate ids the last match sets
                     // the name.
                     foreach (Item item in _configItems)
                     {
-                        if (item.FQID.ObjectId == _someid)
+                        if (item.FQID.ObjectId == _probeId)
                         {
-                            SomeName = item.Name;
+                            ProbeName = item.Name;
                         }
                     }
                 }
@@ -105,10 +105,10 @@ namespace Probe.Client
             }
         }
 
-        public string SomeName
+        public string ProbeName
         {
-            get { return _someName; }
-            set { _someName = value; }
+            get { return _probeName; }
+            set { _probeName = value; }
         }
     }
 }

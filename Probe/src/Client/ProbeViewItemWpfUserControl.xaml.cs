@@ -129,7 +129,7 @@ namespace Probe.Client
         {
             // The name is set only here, so it stays blank until the manager raises
             // PropertyChangedEvent.
-            _nameTextBlock.Text = _viewItemManager.SomeName;
+            _nameTextBlock.Text = _viewItemManager.ProbeName;
         }
 
         private object ThemeChangedIndicationHandler(Message message, FQID destination, FQID source)
