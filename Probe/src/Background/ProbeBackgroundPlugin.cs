@@ -989,46 +989,46 @@ namespace Probe.Background
             switch (messageId)
             {
                 case ProbeState.Probe_Active:
-                    iconKey = new Guid((stateProbe + $"{0}".PadLeft(2, '0')));
+                    iconKey = new Guid(stateProbe + $"{(int)ProbeState.Probe_Active}".PadLeft(2, '0'));
                     break;
                 case ProbeState.Probe_Deactive:
-                    iconKey = new Guid((stateProbe + $"{1}".PadLeft(2, '0')));
+                    iconKey = new Guid(stateProbe + $"{(int)ProbeState.Probe_Deactive}".PadLeft(2, '0'));
                     break;
                 case ProbeState.Pressure_Fault:
-                    iconKey = new Guid((statePressure + $"{5}".PadLeft(2, '0')));
+                    iconKey = new Guid(statePressure + $"{(int)ProbeState.Pressure_Fault}".PadLeft(2, '0'));
                     break;
                 case ProbeState.Pressure_High:
-                    iconKey = new Guid((statePressure + $"{2}".PadLeft(2, '0')));
+                    iconKey = new Guid(statePressure + $"{(int)ProbeState.Pressure_High}".PadLeft(2, '0'));
                     break;
                 case ProbeState.Pressure_Low:
-                    iconKey = new Guid((statePressure + $"{4}".PadLeft(2, '0')));
+                    iconKey = new Guid(statePressure + $"{(int)ProbeState.Pressure_Low}".PadLeft(2, '0'));
                     break;
                 case ProbeState.Pressure_Normal:
-                    iconKey = new Guid((statePressure + $"{3}".PadLeft(2, '0')));
+                    iconKey = new Guid(statePressure + $"{(int)ProbeState.Pressure_Normal}".PadLeft(2, '0'));
                     break;
                 case ProbeState.Temperature_Fault:
-                    iconKey = new Guid((stateTemp + $"{9}".PadLeft(2, '0')));
+                    iconKey = new Guid(stateTemp + $"{(int)ProbeState.Temperature_Fault}".PadLeft(2, '0'));
                     break;
                 case ProbeState.Temperature_High:
-                    iconKey = new Guid((stateTemp + $"{6}".PadLeft(2, '0')));
+                    iconKey = new Guid(stateTemp + $"{(int)ProbeState.Temperature_High}".PadLeft(2, '0'));
                     break;
                 case ProbeState.Temperature_Low:
-                    iconKey = new Guid((stateTemp + $"{8}".PadLeft(2, '0')));
+                    iconKey = new Guid(stateTemp + $"{(int)ProbeState.Temperature_Low}".PadLeft(2, '0'));
                     break;
                 case ProbeState.Temperature_Normal:
-                    iconKey = new Guid((stateTemp + $"{7}".PadLeft(2, '0')));
+                    iconKey = new Guid(stateTemp + $"{(int)ProbeState.Temperature_Normal}".PadLeft(2, '0'));
                     break;
                 case ProbeState.Humidity_Fault:
-                    iconKey = new Guid((stateHumdity + $"{13}".PadLeft(2, '0')));
+                    iconKey = new Guid(stateHumdity + $"{(int)ProbeState.Humidity_Fault}".PadLeft(2, '0'));
                     break;
                 case ProbeState.Humidity_High:
-                    iconKey = new Guid((stateHumdity + $"{10}".PadLeft(2, '0')));
+                    iconKey = new Guid(stateHumdity + $"{(int)ProbeState.Humidity_High}".PadLeft(2, '0'));
                     break;
                 case ProbeState.Humidity_Low:
-                    iconKey = new Guid((stateHumdity + $"{12}".PadLeft(2, '0')));
+                    iconKey = new Guid(stateHumdity + $"{(int)ProbeState.Humidity_Low}".PadLeft(2, '0'));
                     break;
                 case ProbeState.Humidity_Normal:
-                    iconKey = new Guid((stateHumdity + $"{11}".PadLeft(2, '0')));
+                    iconKey = new Guid(stateHumdity + $"{(int)ProbeState.Humidity_Normal}".PadLeft(2, '0'));
                     break;
             }
 
