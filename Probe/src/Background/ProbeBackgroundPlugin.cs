@@ -134,7 +134,6 @@ namespace Probe.Background
                     }
                     Logger.LogInfo(typeof(ProbeBackgroundPlugin), $"Probe {item.Name} is enable, starting....");
 
-                    var  probeName = item.Name;
                     var ip = item.Properties["IPAddress"];       
                     var port = item.Properties["PortAddress"];  
                     var user = item.Properties["User"];    
@@ -187,8 +186,6 @@ namespace Probe.Background
                 
                 var Temp = children2.Where(h => h.FQID.Kind == ProbeCommonDefinitions.TemperatureKind);
 
-                Item temp1= null;
-
                 foreach (Item  temp in Temp)
                 {
 
@@ -212,7 +209,7 @@ namespace Probe.Background
             while (!stop[proceso])
             {
                 Logger.LogDebug(typeof(ProbeBackgroundPlugin), $"Probe background thread, Now updatingInfo...");
-                var response1= updateserver(ip, port, user, password,value_Input_Ant,Valores);
+                updateserver(ip, port, user, password,value_Input_Ant,Valores);
 
                 System.Threading.Thread.Sleep(config.DevMode_MillisecondsToCheck);
             }
@@ -253,18 +250,15 @@ namespace Probe.Background
             string ipcopy = ip;
             try
             {
-                var _webClient = new WebClient
+                using (WebClient wc = new WebClient
                 {
                     Credentials = new NetworkCredential(user, password),
-                };
-                using (WebClient wc = _webClient)
+                })
                 {
                     ip = $"http://{ip}";
-                    string userName = user;
-                    string passwd = password;
-                    if (userName.Length != 0)
+                    if (user.Length != 0)
                     {
-                        string encode = Convert.ToBase64String(Encoding.GetEncoding("ISO-8859-1").GetBytes(userName + ":" + passwd));
+                        string encode = Convert.ToBase64String(Encoding.GetEncoding("ISO-8859-1").GetBytes(user + ":" + password));
                         wc.Headers.Add("Authorization", "Basic " + encode);
                     }
                     var cadena = $"{ip}:{port}/single";             
@@ -298,7 +292,6 @@ namespace Probe.Background
                 { if (datos.ip == aux[0]) existe = true; }
             }
 
-            var ndato = result.Select(m => m.ip == aux[0]);
             if (!existe)
             {
                 result.Add(new ProbeDevicesSensors { ip = aux[0], name=aux[1], temperatura = aux[2].Substring(0,aux[2].Length-2), humedad = aux[3].Substring(0, aux[3].Length - 1), presion = aux[4].Substring(0, aux[4].Length-3)});
@@ -331,10 +324,8 @@ namespace Probe.Background
         private  bool checkstatus(ProbeDevicesSensors datos, ProbeDefinition.ProbeSensorsHighLow Valores)
         {
             bool status = true;
-            int i = 0;
             var probeitem = GetItem(datos.ip);
 
-            bool send = false;
             var children = probeitem.GetChildren();
 
 
@@ -352,12 +343,11 @@ namespace Probe.Background
                             
                             if (decimal.Parse(datos.temperatura) > decimal.Parse(Valores.TemperatureHigh))
                             {
-                                Task tarea1 = Task.Run(() => ChangeIconStatus(item, ProbeState.Temperature_High, ProbeCommonDefinitions.ProbeItemType.Temperature, temperaturatext));  
+                                Task.Run(() => ChangeIconStatus(item, ProbeState.Temperature_High, ProbeCommonDefinitions.ProbeItemType.Temperature, temperaturatext));  
                                 if (Valores.TemperatureStatus != 2)
                                 {
                                     SendMessageToMilestone(datos.name, item, ProbeState.Temperature_High, datos.name + ": " +item.Name + " " , $"{datos.temperatura} ºC" );
                                     EnvironmentManager.Instance.Log(false, "ProbeDevice", $" Temperature send To Milestone {datos.name}: {item.Name} : {datos.temperatura} ºC , Status : High");
-                                    send = true;
                                 }
                             
                                 Valores.TemperatureStatus = 2;
@@ -365,23 +355,21 @@ namespace Probe.Background
                             }
                             if (decimal.Parse(datos.temperatura) < decimal.Parse(Valores.TemperatureLow))
                             {
-                                Task tarea1 = Task.Run(() => ChangeIconStatus(item, ProbeState.Temperature_Low, ProbeCommonDefinitions.ProbeItemType.Temperature, temperaturatext));                                  
+                                Task.Run(() => ChangeIconStatus(item, ProbeState.Temperature_Low, ProbeCommonDefinitions.ProbeItemType.Temperature, temperaturatext));                                  
                                 if (Valores.TemperatureStatus != 3)
                                 {
                                     SendMessageToMilestone(datos.name, item, ProbeState.Temperature_Low, datos.name + ": " +item.Name + " ", $"{datos.temperatura} ºC" );
                                     EnvironmentManager.Instance.Log(false, "ProbeDevice", $" Temperature send To Milestone {datos.name}: {item.Name} : {datos.temperatura} ºC , Status : Low");
-                                    send = true;
                                 }
                                 Valores.TemperatureStatus = 3;
                             }
                             if (decimal.Parse(datos.temperatura) < decimal.Parse(Valores.TemperatureHigh) && decimal.Parse(datos.temperatura) > decimal.Parse(Valores.TemperatureLow))
                             {
-                                Task tarea1 = Task.Run(() => ChangeIconStatus(item, ProbeState.Temperature_Normal, ProbeCommonDefinitions.ProbeItemType.Temperature, temperaturatext));                                
+                                Task.Run(() => ChangeIconStatus(item, ProbeState.Temperature_Normal, ProbeCommonDefinitions.ProbeItemType.Temperature, temperaturatext));                                
                                 if (Valores.TemperatureStatus != 1)
                                 {
                                     SendMessageToMilestone(datos.name, item, ProbeState.Temperature_Normal, datos.name + ": " + item.Name + " " ,$"{datos.temperatura} ºC" );
                                     EnvironmentManager.Instance.Log(false, "ProbeDevice", $" Temperature send To Milestone {datos.name}: {item.Name} : {datos.temperatura} ºC , Status : Normal");
-                                    send = true;
                                 }
                                 Valores.TemperatureStatus = 1;
                             }
@@ -400,37 +388,34 @@ namespace Probe.Background
                             string pressuretext = $"{datos.presion} hPa";
                             if (decimal.Parse(datos.presion) > decimal.Parse(Valores.PressureHigh))
                             {
-                                Task tarea2 = Task.Run(() => ChangeIconStatus(item, ProbeState.Pressure_High, ProbeCommonDefinitions.ProbeItemType.Pressure, pressuretext));                                
+                                Task.Run(() => ChangeIconStatus(item, ProbeState.Pressure_High, ProbeCommonDefinitions.ProbeItemType.Pressure, pressuretext));                                
                                 if (Valores.PressureStatus != 2)
                                 {
                                     SendMessageToMilestone(datos.name, item, ProbeState.Pressure_High, datos.name + ": " + item.Name + " " , $"{datos.presion} hPa" );
                                     EnvironmentManager.Instance.Log(false, "ProbeDevice", $" Pressure send To Milestone {datos.name}: {item.Name} : {datos.presion} hPa , Status : High");
-                                    send = true;
 
                                 }
                                 Valores.PressureStatus = 2;
                             }
                             if (decimal.Parse(datos.presion) < decimal.Parse(Valores.PressureLow))
                             {
-                                Task tarea2 = Task.Run(() => ChangeIconStatus(item, ProbeState.Pressure_Low, ProbeCommonDefinitions.ProbeItemType.Pressure, pressuretext)); 
+                                Task.Run(() => ChangeIconStatus(item, ProbeState.Pressure_Low, ProbeCommonDefinitions.ProbeItemType.Pressure, pressuretext)); 
  
                                 if (Valores.PressureStatus != 3) 
                                 {
                                     SendMessageToMilestone(datos.name, item, ProbeState.Pressure_Low, datos.name + ": " + item.Name + " ",$"{datos.presion} hPa"  );
                                     EnvironmentManager.Instance.Log(false, "ProbeDevice", $" Pressure send To Milestone {datos.name}: {item.Name} : {datos.presion} hPa , Status : Low");
-                                    send = true;
 
                                 }
                                 Valores.PressureStatus = 3;
                             }
                             if (decimal.Parse(datos.presion) < decimal.Parse(Valores.PressureHigh) && decimal.Parse(datos.presion) > decimal.Parse(Valores.PressureLow))
                             {
-                                Task tarea2 = Task.Run(() => ChangeIconStatus(item, ProbeState.Pressure_Normal, ProbeCommonDefinitions.ProbeItemType.Pressure, pressuretext));                                
+                                Task.Run(() => ChangeIconStatus(item, ProbeState.Pressure_Normal, ProbeCommonDefinitions.ProbeItemType.Pressure, pressuretext));                                
                                 if (Valores.PressureStatus != 1)
                                 {
                                     SendMessageToMilestone(datos.name, item, ProbeState.Pressure_Normal, datos.name + ": " + item.Name + " " ,$"{datos.presion} hPa" );
                                     EnvironmentManager.Instance.Log(false, "ProbeDevice", $" Pressure send To Milestone {datos.name}: {item.Name} : {datos.presion} hPa , Status : Normal");
-                                    send = true;
 
                                 }
                                 Valores.PressureStatus = 1;
@@ -450,36 +435,33 @@ namespace Probe.Background
                             string humiditytext = $"{datos.humedad} %";
                             if (decimal.Parse(datos.humedad) > decimal.Parse(Valores.HumidityHigh))
                             {
-                                Task tarea3 = Task.Run(() => ChangeIconStatus(item, ProbeState.Humidity_High, ProbeCommonDefinitions.ProbeItemType.Humidity, humiditytext));                                
+                                Task.Run(() => ChangeIconStatus(item, ProbeState.Humidity_High, ProbeCommonDefinitions.ProbeItemType.Humidity, humiditytext));                                
                                 if (Valores.HumidityStatus != 2)
                                 {
                                     SendMessageToMilestone(datos.name, item, ProbeState.Humidity_High, datos.name + ": " + item.Name + " ",$"{datos.humedad} %" );
                                     EnvironmentManager.Instance.Log(false, "ProbeDevice", $" Humidity send To Milestone {datos.name}: {item.Name} : {datos.humedad} % , Status : High");
-                                    send = true;
 
                                 }
                                 Valores.HumidityStatus = 2;
                             }
                             if (decimal.Parse(datos.humedad) < decimal.Parse(Valores.HumidityLow))
                             {
-                                Task tarea3 = Task.Run(() => ChangeIconStatus(item, ProbeState.Humidity_Low, ProbeCommonDefinitions.ProbeItemType.Humidity, humiditytext));                                
+                                Task.Run(() => ChangeIconStatus(item, ProbeState.Humidity_Low, ProbeCommonDefinitions.ProbeItemType.Humidity, humiditytext));                                
                                 if (Valores.HumidityStatus != 3)
                                 {
                                     SendMessageToMilestone(datos.name, item, ProbeState.Humidity_Low, datos.name + ": " + item.Name + " ",$"{datos.humedad} %" );
                                     EnvironmentManager.Instance.Log(false, "ProbeDevice", $" Humidity send To Milestone {datos.name}: {item.Name} : {datos.humedad} % , Status : Low");
-                                    send = true;
 
                                 }
                                 Valores.HumidityStatus = 3;
                             }
                             if (decimal.Parse(datos.humedad) < decimal.Parse(Valores.HumidityHigh) && decimal.Parse(datos.humedad) > decimal.Parse(Valores.HumidityLow))
                             {
-                                Task tarea3 = Task.Run(() => ChangeIconStatus(item, ProbeState.Humidity_Normal, ProbeCommonDefinitions.ProbeItemType.Humidity, humiditytext));                              
+                                Task.Run(() => ChangeIconStatus(item, ProbeState.Humidity_Normal, ProbeCommonDefinitions.ProbeItemType.Humidity, humiditytext));                              
                                 if (Valores.HumidityStatus != 1)
                                 {
                                     SendMessageToMilestone(datos.name, item, ProbeState.Humidity_Normal, datos.name + ": " + item.Name + " ",$"{datos.humedad} %" );
                                     EnvironmentManager.Instance.Log(false, "ProbeDevice", $" Humidity send To Milestone {datos.name}: {item.Name} : {datos.humedad} % , Status : Normal");
-                                    send = true;
 
                                 }
                                 Valores.HumidityStatus = 1;
@@ -696,7 +678,7 @@ namespace Probe.Background
                 Channel = ((uint)value).ToString();
                 var valor = (deviceStatus == "Deactivate")? "0" : "1";
 
-                Task tarea3 = Task.Run(() => SendtoProbe(ipitem, port, user, password, Channel, valor));
+                Task.Run(() => SendtoProbe(ipitem, port, user, password, Channel, valor));
 
                 bool.TryParse(channel.Properties["NCNO"], out bool normallyClosed);
 
@@ -913,9 +895,7 @@ namespace Probe.Background
                 using (WebClient wc = new WebClient())
                 {
 
-                    string userName = user;
-                    string passwd = pasword;
-                    string encode = Convert.ToBase64String(Encoding.GetEncoding("ISO-8859-1").GetBytes(userName + ":" + passwd));
+                    string encode = Convert.ToBase64String(Encoding.GetEncoding("ISO-8859-1").GetBytes(user + ":" + pasword));
                     wc.Headers.Add("Authorization", "Basic " + encode);
 
 
@@ -926,15 +906,14 @@ namespace Probe.Background
                     string input = "{\"Ch\": " + Channel + ",\"Stat\":" + value + ",\"Val\":" + value + "}";
 
 
-                    string reponsed = wc.UploadString(url, "PUT", input);
+                    wc.UploadString(url, "PUT", input);
 
 
                 }
             }
             catch (Exception ex)
             {
-                string mensaje = ex.Message;
-                Logger.LogException(typeof(ProbeBackgroundPlugin), $"Failed to SendtoProbe ({url}): {mensaje}", ex);
+                Logger.LogException(typeof(ProbeBackgroundPlugin), $"Failed to SendtoProbe ({url}): {ex.Message}", ex);
 
             }
         }
@@ -957,7 +936,7 @@ namespace Probe.Background
 
             }
 
-            catch (Exception ex)
+            catch (Exception)
             {
                 return item;
             }
